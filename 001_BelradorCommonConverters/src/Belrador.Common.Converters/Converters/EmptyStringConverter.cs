@@ -1,0 +1,33 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Belrador.Common.Converters
+{
+    public class EmptyStringConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            object emptyStr = EmptyStringToNull(value);
+            return emptyStr;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            object emptyStr = EmptyStringToNull(value);
+            return emptyStr;
+        }
+
+
+        private object EmptyStringToNull(object value)
+        {
+            string str = (string)value;
+            if (string.IsNullOrEmpty(str))
+            {
+                return null;
+
+            }
+            return value;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Belrador.Common.Converters
+{
+    public class YearConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            object yesr = NullYearToCurrentYear(value);
+            return yesr;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            object year = NullYearToCurrentYear(value);
+            return year;
+        }
+
+
+
+        private object NullYearToCurrentYear(object value)
+        {
+            if (value == null)
+            {
+                value = DateTime.Now.Year;
+            }
+            return value;
+        }
+    }
+}

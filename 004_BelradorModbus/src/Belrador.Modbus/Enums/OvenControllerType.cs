@@ -1,0 +1,8 @@
+namespace Belrador.Modbus.Enums
+{
+    public enum OvenControllerType
+    {
+        Watlow,
+        Tempco,
+    }
+}

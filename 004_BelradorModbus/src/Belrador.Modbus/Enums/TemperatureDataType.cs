@@ -1,0 +1,8 @@
+namespace Belrador.Modbus.Enums
+{
+    public enum TemperautreDatatype
+    {
+        Int,
+        Float
+    };
+}

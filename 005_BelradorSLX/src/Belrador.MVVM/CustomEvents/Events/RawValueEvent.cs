@@ -1,0 +1,5 @@
+using Prism.Events;
+namespace Belrador.SLX.Events
+{
+    public class RawValueEvent : PubSubEvent<RawValueEventArgs> { }
+}

@@ -1,0 +1,5 @@
+namespace Belrador.SLX.Events.Handlers {
+    using System;
+
+    public delegate void DataProcessedEventHandler(object sender, DateTime timeStamp);
+}

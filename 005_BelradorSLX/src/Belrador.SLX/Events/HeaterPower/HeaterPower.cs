@@ -1,0 +1,12 @@
+namespace Belrador.SLX.Events {
+    using System.Runtime.CompilerServices;
+    using Belrador.SLX.Events.Base;
+    using Prism.Events;
+
+    public class HeaterPowerEvent : PubSubEvent<HeaterPowerEventArgs> { }
+    public class HeaterPowerEventArgs : ComponentEventArgs<byte> {
+        public HeaterPowerEventArgs() { }
+        public HeaterPowerEventArgs(byte value, byte boardNumber, [CallerMemberName] string propertyName = null, object sender = null)
+            : base(value, boardNumber, propertyName, sender) { }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Belrador.SLX.Events {
+    using Prism.Events;
+
+    public class UnicardCommunicationEvent : PubSubEvent<UnicardCommunicationEventArgs> { }
+}
