@@ -27,7 +27,7 @@ namespace Belrador.Logging
                 var originalPathWithoutFilename = path.Replace(fileName, "");
 
                 //Concatenate a new path together with the date string before the filename
-                var newPath = originalPathWithoutFilename + dateStr + "\\" + fileName;
+                var newPath = originalPathWithoutFilename + dateStr + Path.DirectorySeparatorChar + fileName;
 
                 return newPath;
             }

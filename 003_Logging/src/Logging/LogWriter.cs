@@ -106,7 +106,7 @@ namespace Belrador.Logging
                 return path;
 
             //First pull out the file name portion of the path. That is where illegal characters might be found!
-            var splt = path.Split('\\');
+            var splt = path.Split(Path.DirectorySeparatorChar);
             var fileName = splt.LastOrDefault();
             if (string.IsNullOrWhiteSpace(fileName))
                 return path;

@@ -5,6 +5,6 @@ namespace Belrador.SLX.Events {
     public class GainSetpointChangedEventArgs : ComponentEventArgs<int> {
         public GainSetpointChangedEventArgs() { }
         public GainSetpointChangedEventArgs(int value, byte boardNumber, [CallerMemberName] string propertyName = null, object sender = null)
-            : base(value, boardNumber, propertyName, null) { }
+            : base(value, boardNumber, propertyName, sender) { }
     }
 }

@@ -1,0 +1,9 @@
+namespace Belrador.Common.Enums
+{
+    public enum SystemCommunicationState
+    {
+        NoCommunication,
+        PartialCommunication,
+        FullCommunication
+    }
+}

@@ -1,0 +1,15 @@
+namespace Belrador.Common.Enums
+{
+    public enum VolumeTypes
+    {
+        Unknown,
+        TwoMicroliters,
+        EightMicroliters,
+        TwentyMicroliters,
+        FiftyMicroliters,
+        HundredMicroliters,
+        ThreeFiftyMicroliters,
+        SevenFiftyMicroliters,
+        OneThousandFiveHundredMicroliters
+    }
+}
