@@ -6,9 +6,11 @@ using Xunit;
 
 namespace Belrador.Tests
 {
-    public class LoggingTests
+    public class LoggingTests : IDisposable
     {
         private readonly string _Folder = Directory.CreateTempSubdirectory("belrador-logging").FullName;
+
+        public void Dispose() => Directory.Delete(_Folder, true);
 
         private string InFolder(string name) => Path.Combine(_Folder, name);
 
