@@ -1,3 +1,7 @@
+using Belrador.FTDI.RunCounter;
+using Belrador.Ftdi;
+using Belrador.Ftdi.Legacy;
+using Belrador.Ftdi.Legacy.Utils;
 using Belrador.Logging;
 using Belrador.SLX.Events;
 using Prism.Events;
@@ -17,6 +21,7 @@ namespace Belrador.Example
 
             RunLogging(folder);
             RunEvents();
+            RunFtdi(folder);
         }
 
         private static void RunLogging(string folder)
@@ -41,6 +46,26 @@ namespace Belrador.Example
 
             eventAggregator.GetEvent<SafetyEvent>().Publish(new SafetyEventArgs(true, "Heater over temperature", 1, "Heater1"));
             eventAggregator.GetEvent<HeaterEvent>().Publish(new HeaterEventArgs(150.5, 2, "Setpoint"));
+        }
+
+        private static void RunFtdi(string folder)
+        {
+            Console.WriteLine($"FTDI devices: {string.Join(", ", BelradorFtdi.GetDeviceDescriptions())}");
+
+            var finder = new FtdiDeviceFinder();
+            foreach (var port in finder.Find7016DComports("7016D", 1))
+                Console.WriteLine($"7016D board {port.BoardNumber} port {port.PortSearched}: COM{port.Comport} ({port.DeviceDescription})");
+
+            var unicard = finder.FindUnicardDevice("7016D", 1, Ports.A);
+            Console.WriteLine($"Unicard board 1: {(unicard.WasSuccessful ? $"COM{unicard.Comport}" : unicard.DeviceDescription)}");
+            var ims = finder.FindIMSDevice("7016D", Ports.D);
+            Console.WriteLine($"IMS controller: {(ims.WasSuccessful ? $"COM{ims.Comport}" : ims.DeviceDescription)}");
+            Console.WriteLine($"Zeno logger: {new BelradorFTDIModel().FindDeviceZenoLogger("Zeno")}");
+
+            var recorder = new RunCounterRecorder(folder + Path.DirectorySeparatorChar);
+            Console.WriteLine($"Run counter device opens: {recorder.CanDeviceOpen()}");
+            Console.WriteLine($"Run counters 12, 345 written: {recorder.TryWritingData("7016D", 12, 345)}");
+            Console.WriteLine($"Run counters read back: {string.Join(", ", recorder.GetRunCountersFromDevice())}");
         }
 
         private static void Show(string path)

@@ -1,4 +1,3 @@
-using FTD2XX_NET;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,6 +6,8 @@ using System.Threading;
 
 namespace Belrador.Ftdi.Legacy
 {
+    using FTD2XX_NET;
+
     public class BelradorFTDIModel
     {
         private List<BelradorDeviceModel> _DeviceList;
@@ -642,6 +643,7 @@ namespace Belrador.Ftdi.Legacy
                 command[15] = 0x0d;
                 uint bytesWritten = 0;
 
+                System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 System.Text.Encoding.GetEncoding("Windows-1252");
                 x.Write(command, command.Length, ref bytesWritten);
                 var timeOut = DateTime.Now;
