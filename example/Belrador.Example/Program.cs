@@ -3,6 +3,9 @@ using Belrador.Ftdi;
 using Belrador.Ftdi.Legacy;
 using Belrador.Ftdi.Legacy.Utils;
 using Belrador.Logging;
+using Belrador.Modbus.Controllers.OvenController;
+using Belrador.Modbus.Enums;
+using Belrador.Modbus.Events;
 using Belrador.SLX.Events;
 using Prism.Events;
 using System;
@@ -22,6 +25,8 @@ namespace Belrador.Example
             RunLogging(folder);
             RunEvents();
             RunFtdi(folder);
+            RunOven(OvenControllerType.Tempco, 9, 60);
+            RunOven(OvenControllerType.Watlow, 10, 45.5);
         }
 
         private static void RunLogging(string folder)
@@ -66,6 +71,22 @@ namespace Belrador.Example
             Console.WriteLine($"Run counter device opens: {recorder.CanDeviceOpen()}");
             Console.WriteLine($"Run counters 12, 345 written: {recorder.TryWritingData("7016D", 12, 345)}");
             Console.WriteLine($"Run counters read back: {string.Join(", ", recorder.GetRunCountersFromDevice())}");
+        }
+
+        private static void RunOven(OvenControllerType type, byte comport, double setpoint)
+        {
+            var eventAggregator = new EventAggregator();
+            eventAggregator.GetEvent<OvenCommunicationEvent>().Subscribe(e => Console.WriteLine($"  OvenCommunicationEvent: oven {e.Id} communicating = {e.Value}"));
+            eventAggregator.GetEvent<OvenChangedEvent>().Subscribe(e => Console.WriteLine($"  OvenChangedEvent: oven {e.Id} {e.PropertyName} = {e.Value}"));
+
+            Console.WriteLine($"{type} oven on COM{comport}, setpoint {setpoint}:");
+            var oven = OvenControllerFactory.GenerateOvenController(eventAggregator, type, comport, comport);
+            oven.SetSetpoint(setpoint);
+            oven.Communicate();
+            Console.WriteLine($"  communicating {oven.IsCommunicating}, temperature {oven.Value}, setpoint {oven.Setpoint}, heater power {oven.HeaterPower}, status {oven.JobStatusString ?? "-"}");
+            Console.WriteLine(oven.ReadPID()
+                ? $"  PID: P {oven.ProportionalBand}, I {oven.IntegralTime}, D {oven.DerivativeTime}"
+                : "  PID: not read (ReadPID is for a Tempco only)");
         }
 
         private static void Show(string path)

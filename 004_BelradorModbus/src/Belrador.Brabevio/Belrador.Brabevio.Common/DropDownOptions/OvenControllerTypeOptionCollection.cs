@@ -1,10 +1,11 @@
 using Belrador.Common.Collections.OptionModels;
-using Belrador.Modbus.Enums;
 using Belrador.Modbus.Extensions;
 using System.Collections.ObjectModel;
 
 namespace Belrador.Modbus.DropDownOptions.OvenControllerType
 {
+    using Belrador.Modbus.Enums;
+
     public sealed class OvenControllerTypeOption : OptionModelBase<OvenControllerType>
     {
         #region Public Constructors

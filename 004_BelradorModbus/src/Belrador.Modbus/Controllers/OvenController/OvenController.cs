@@ -50,6 +50,7 @@ namespace Belrador.Modbus.Controllers.OvenController
             }
             Id = id;
             _MaxSetpoint = double.MaxValue;
+            _Modbus.IsCommunicatingChanged += (sender, value) => RaiseCommunicationChanged(value);
         }
 
         public bool IsDisabled => Comport == 0;
@@ -167,7 +168,8 @@ namespace Belrador.Modbus.Controllers.OvenController
                 _Modbus.IsCommunicating = SendSetpoint();
                 _Modbus.IsCommunicating = ReadTemperature();
                 _Modbus.IsCommunicating = ReadTempAndPower();
-                _Modbus.IsCommunicating = ReadJobStatus();
+                if (ControllerType == OvenControllerType.Tempco)
+                    _Modbus.IsCommunicating = ReadJobStatus();
             }
             catch (Exception e)
             {

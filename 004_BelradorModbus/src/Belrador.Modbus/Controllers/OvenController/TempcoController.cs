@@ -1,3 +1,4 @@
+using Belrador.Modbus.Constants;
 using Belrador.Modbus.Controllers.OvenController.OvenRegisters;
 using Belrador.Modbus.Enums;
 using Prism.Events;
@@ -21,7 +22,7 @@ namespace Belrador.Modbus.Controllers.OvenController
 
         public override bool SendDeviceDefaults()
         {
-            throw new NotImplementedException();
+            return SendTemperatureFormat(true) && WriteInt(Registers.InputType, TempcoConstants.J_TYPE_THERMOCOUPLE);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Belrador.Modbus.Controllers.OvenController
 
         public override bool SendDeviceDefaults()
         {
-            throw new NotImplementedException();
+            return SendTemperatureFormat(true);
         }
     }
 }
