@@ -23,13 +23,13 @@ namespace System.IO.Ports
 
         public static string[] GetPortNames() => TheBench.ComPorts.Keys.ToArray();
 
-        public string PortName { get; set; } = "COM1";
-        public int BaudRate { get; set; } = 9600;
+        public string PortName { get; set; }
+        public int BaudRate { get; set; }
         public Parity Parity { get; set; }
-        public int DataBits { get; set; } = 8;
-        public StopBits StopBits { get; set; } = StopBits.One;
-        public int ReadTimeout { get; set; } = -1;
-        public int WriteTimeout { get; set; } = -1;
+        public int DataBits { get; set; }
+        public StopBits StopBits { get; set; }
+        public int ReadTimeout { get; set; }
+        public int WriteTimeout { get; set; }
         public bool IsOpen { get; private set; }
 
         public void Open()

@@ -75,7 +75,7 @@ namespace Bench
         /// <summary>Hands a request to what is attached to the port; its answer, empty when there is none.</summary>
         internal static byte[] Send(string comPort, byte[] request)
         {
-            return ComPorts.TryGetValue(comPort, out var device) ? device?.Answer(request) ?? Array.Empty<byte>() : Array.Empty<byte>();
+            return ComPorts[comPort]?.Answer(request) ?? Array.Empty<byte>();
         }
     }
 

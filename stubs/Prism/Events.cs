@@ -17,15 +17,12 @@ namespace Prism.Events
 
         public void Subscribe(Action<TPayload> action)
         {
-            lock (_Subscribers) _Subscribers.Add(action);
+            _Subscribers.Add(action);
         }
 
         public void Publish(TPayload payload)
         {
-            Action<TPayload>[] subscribers;
-            lock (_Subscribers) subscribers = _Subscribers.ToArray();
-
-            foreach (var subscriber in subscribers)
+            foreach (var subscriber in _Subscribers.ToArray())
                 subscriber(payload);
         }
     }
@@ -36,13 +33,10 @@ namespace Prism.Events
 
         public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {
-            lock (_Events)
-            {
-                if (!_Events.TryGetValue(typeof(TEventType), out var existing))
-                    _Events[typeof(TEventType)] = existing = new TEventType();
+            if (!_Events.TryGetValue(typeof(TEventType), out var existing))
+                _Events[typeof(TEventType)] = existing = new TEventType();
 
-                return (TEventType)existing;
-            }
+            return (TEventType)existing;
         }
     }
 }

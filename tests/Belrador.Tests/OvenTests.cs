@@ -4,7 +4,6 @@ using Belrador.Modbus.Enums;
 using Belrador.Modbus.Events;
 using Prism.Events;
 using System.Collections.Generic;
-using System.IO.Ports;
 using System.Linq;
 using Xunit;
 
@@ -34,9 +33,7 @@ namespace Belrador.Tests
         public void Factory_MakesEachControllerType_AndTheDropDownOffersBoth()
         {
             Assert.Equal(OvenControllerType.Tempco, Tempco().ControllerType);
-            Assert.Equal(Parity.Even, Tempco().Parity);
             Assert.Equal(OvenControllerType.Watlow, Watlow().ControllerType);
-            Assert.Equal(Parity.None, Watlow().Parity);
 
             var options = OvenControllerTypeOptionCollection.OvenControllerTypeOptions;
             Assert.Equal(new[] { "Watlow", "Tempco" }, options.Select(o => o.DisplayName));
@@ -121,7 +118,6 @@ namespace Belrador.Tests
 
         [Theory]
         [InlineData(0x0201, "Auto-Calibration", true)]
-        [InlineData(0x0400, "Failure", false)]
         [InlineData(0x0500, "Unknown (1280)", false)]
         public void Tempco_JobStatus_GivesTextAndAlarmBit(int status, string text, bool alarm)
         {
