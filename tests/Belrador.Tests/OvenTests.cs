@@ -102,7 +102,7 @@ namespace Belrador.Tests
         }
 
         [Fact]
-        public void Tempco_ScalesTemperatureAndHeaterPowerReadBack()
+        public void TemperatureAndHeaterPower_AreReadBack()
         {
             var oven = Tempco();
             Assert.True(oven.WriteIntDebug(64, 20499));
@@ -114,6 +114,15 @@ namespace Belrador.Tests
             Assert.Equal(50.0, oven.HeaterPower, 3);
             Assert.True(oven.WriteIntDebug(64, 20249));
             Assert.True(oven.WriteIntDebug(66, 0));
+
+            var watlow = Watlow();
+            Assert.True(watlow.WriteIntDebug(1905, 0x4216)); // 37.5f, low word 1904 stays 0
+
+            Assert.True(watlow.ReadTempAndPower());
+
+            Assert.Equal(25.0, watlow.Value);
+            Assert.Equal(37.5, watlow.HeaterPower);
+            Assert.True(watlow.WriteIntDebug(1905, 0));
         }
 
         [Theory]

@@ -351,7 +351,12 @@ namespace Belrador.Modbus.Controllers.OvenController
             float? temperature = null;
 
             if (ControllerType == OvenControllerType.Watlow)
+            {
                 temperature = ReadFloat(360);
+                var power = ReadFloat(1904);
+                if (power != null)
+                    HeaterPower = (double)power;
+            }
             else if (ControllerType == OvenControllerType.Tempco)
             {
                 var list = ReadInt(64, 3);
