@@ -59,6 +59,8 @@ namespace FTD2XX_NET
             public bool ARIIsTXDEN, BRIIsTXDEN, CRIIsTXDEN, DRIIsTXDEN;
         }
 
+        // D2XX opens a device for one handle at a time: the nodes that some handle holds open
+        private static readonly HashSet<FtdiNode> _Held = new HashSet<FtdiNode>();
         private FtdiNode _Open;
         private readonly Queue<byte> _Received = new Queue<byte>();
 
@@ -89,15 +91,23 @@ namespace FTD2XX_NET
 
         public FT_STATUS OpenBySerialNumber(string serialNumber) => Open(n => n.SerialNumber == serialNumber);
 
+        // as with the driver, an open takes a new handle without closing the one this object had, and a failed open leaves none
         private FT_STATUS Open(Func<FtdiNode, bool> match)
         {
-            Close();
-            _Open = TheBench.Nodes.FirstOrDefault(match);
-            return IsOpen ? FT_STATUS.FT_OK : FT_STATUS.FT_DEVICE_NOT_FOUND;
+            var node = TheBench.Nodes.FirstOrDefault(match);
+            lock (_Held)
+                _Open = node != null && _Held.Add(node) ? node : null;
+            _Received.Clear();
+            return IsOpen ? FT_STATUS.FT_OK : node == null ? FT_STATUS.FT_DEVICE_NOT_FOUND : FT_STATUS.FT_DEVICE_NOT_OPENED;
         }
 
         public FT_STATUS Close()
         {
+            if (!IsOpen)
+                return FT_STATUS.FT_INVALID_HANDLE;
+
+            lock (_Held)
+                _Held.Remove(_Open);
             _Open = null;
             _Received.Clear();
             return FT_STATUS.FT_OK;

@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Belrador.Tests
 {
+    using FTDI = FTD2XX_NET.FTDI;
+
     // One class: BelradorFtdi keeps one driver handle for the whole process, so these run one at a time.
     public class FtdiTests
     {
@@ -54,6 +56,7 @@ namespace Belrador.Tests
             Assert.False(result.WasSuccessful);
             Assert.Equal(0, result.Comport);
             Assert.Equal("Not Found", result.DeviceDescription);
+            AssertNoChannelIsLeftOpen();
         }
 
         [Fact]
@@ -69,6 +72,8 @@ namespace Belrador.Tests
             Assert.Equal(new[] { "3", "4", "5", "6" }, model.DeviceList.Select(d => d.Comport));
 
             Assert.False(new FtdiDeviceFinder().FindIMSDevice("7016D", Ports.A).WasSuccessful);
+            Assert.False(new BelradorFTDIModel().FindDeviceIMSController("7016D", Ports.B));
+            AssertNoChannelIsLeftOpen();
         }
 
         [Fact]
@@ -80,6 +85,12 @@ namespace Belrador.Tests
             Assert.Equal(new byte[] { 3, 6 }, ports.Select(p => p.Comport));
             Assert.Equal(1, ports[0].BoardNumber);
             Assert.Empty(new FtdiDeviceFinder().Find7016DComports("7016D", 2));
+
+            var model = new BelradorFTDIModel();
+            Assert.True(model.Find7016DComports("7016D", 1));
+            Assert.Equal("FT7016D", model.DeviceList[0].SerialNumber);
+            Assert.True(model.DeviceList[1].RS485);
+            AssertNoChannelIsLeftOpen();
         }
 
         [Fact]
@@ -90,6 +101,8 @@ namespace Belrador.Tests
             var board = Assert.Single(model.DeviceList);
             Assert.Equal(1, board.BoardNumber);
             Assert.Equal("3", board.Comport);
+            Assert.Equal("FT7016D", board.SerialNumber);
+            Assert.False(model.FindDeviceSingleBoard("7016D", Ports.B));
 
             Assert.True(model.FindDeviceFlowProfessor("7016D", Ports.C, out var com));
             Assert.Equal("COM5", com);
@@ -109,6 +122,18 @@ namespace Belrador.Tests
             Assert.Equal(new uint[] { 12, 345 }, recorder.GetRunCountersFromDevice());
             Assert.True(recorder.TryWritingData("7016D", 13, 346));
             Assert.Equal(new uint[] { 13, 346 }, new RunCounterRecorder(Path.GetTempPath()).GetRunCountersFromDevice());
+        }
+
+        [Fact]
+        public void RunCounterRecorder_DeviceBusyWhenCreated_StillKeepsTheRunCounters()
+        {
+            var busy = new FTDI();
+            Assert.Equal(FTDI.FT_STATUS.FT_OK, busy.OpenBySerialNumber("FT7016DA"));
+            var recorder = new RunCounterRecorder(Path.GetTempPath());
+            busy.Close();
+
+            Assert.True(recorder.TryWritingData("7016D", 7, 8));
+            Assert.Equal(new uint[] { 7, 8 }, recorder.GetRunCountersFromDevice());
         }
 
         [Fact]
@@ -140,6 +165,17 @@ namespace Belrador.Tests
             Assert.Contains("Error: cannot open device", log);
             Assert.Contains("Error: second", log);
             Directory.Delete(folder, true);
+        }
+
+        // a search closes every channel it opened: each can be opened again
+        private static void AssertNoChannelIsLeftOpen()
+        {
+            var ftdi = new FTDI();
+            foreach (var description in BelradorFtdi.GetDeviceDescriptions())
+            {
+                Assert.Equal(FTDI.FT_STATUS.FT_OK, ftdi.OpenByDescription(description));
+                ftdi.Close();
+            }
         }
     }
 }

@@ -257,7 +257,7 @@ namespace Belrador.Ftdi
     {
       var comport = "";
       byte comportValue = 0;
-      _Status = ftdi.OpenByDescription(node.Description);
+      _Status = ftdi.OpenByLocation(node.LocId);
       if (_Status == FTDI.FT_STATUS.FT_OK)
       {
         _Status = ftdi.GetCOMPort(out comport);

@@ -246,6 +246,6 @@ namespace Belrador.Ftdi.Legacy
       }
     }
 
-    public byte BoardNumber { get; set; }
+    public byte BoardNumber { get { return _BoardNumber; } set { _BoardNumber = value; } }
   }
 }

@@ -27,6 +27,7 @@ namespace Belrador.Ftdi.Legacy
 
         public bool Find7016DComports(string instrumentName, byte boardNumber)
         {
+            _DeviceList.Clear();
             try
             {
                 var ftdiHelper = new FTDI();
@@ -129,6 +130,7 @@ namespace Belrador.Ftdi.Legacy
         }
         public bool FindDeviceIMSController(string instrumentToSearch, Ports portToSearch)
         {
+            _DeviceList.Clear();
             FTDI ftdiHelper = new FTDI();
             uint deviceCount = 0;
             this.Status = ftdiHelper.GetNumberOfDevices(ref deviceCount);
@@ -166,6 +168,7 @@ namespace Belrador.Ftdi.Legacy
                     {
                         bool ims = false;
 
+                        ftdiHelper.OpenByLocation(ftdiDeviceInfoNode.LocId);
                         switch (ftdiDeviceInfoNode.Type)
                         {
                             case FTDI.FT_DEVICE.FT_DEVICE_2232:
@@ -213,7 +216,6 @@ namespace Belrador.Ftdi.Legacy
 
                         if (currentPort != Ports.Default)
                         {
-                            ftdiHelper.OpenByLocation(ftdiDeviceInfoNode.LocId);
                             this.Status = ftdiHelper.GetCOMPort(out com);
 
                             byte boardNumber = 0;
@@ -281,11 +283,12 @@ namespace Belrador.Ftdi.Legacy
             }
 
             ftdiHelper = null;
-            return true;
+            return DeviceFound;
         }
 
         public bool FindDeviceSingleBoard(string instrumentToSearch, Ports portToSearch)
         {
+            _DeviceList.Clear();
             try
             {
                 FTDI ftdiHelper = new FTDI();
@@ -320,6 +323,7 @@ namespace Belrador.Ftdi.Legacy
 
                         try
                         {
+                            ftdiHelper.OpenByLocation(ftdiDeviceInfoNode.LocId);
                             switch (ftdiDeviceInfoNode.Type)
                             {
                                 case FTDI.FT_DEVICE.FT_DEVICE_2232:
@@ -367,7 +371,6 @@ namespace Belrador.Ftdi.Legacy
 
                             if (currentPort != Ports.Default)
                             {
-                                ftdiHelper.OpenByLocation(ftdiDeviceInfoNode.LocId);
                                 this.Status = ftdiHelper.GetCOMPort(out comport);
 
                                 byte boardNumber = 0;
@@ -494,7 +497,7 @@ namespace Belrador.Ftdi.Legacy
                 System.Diagnostics.Trace.WriteLine(ex.Message);
                 System.Diagnostics.Trace.WriteLine(ex.StackTrace);
             }
-            return true;
+            return _DeviceList.Count > 0;
         }
 
         public string FindDeviceZenoLogger(string instrumentToSearch)
@@ -680,6 +683,7 @@ namespace Belrador.Ftdi.Legacy
                 x.OpenByLocation(LocID);
             }
 
+            x.Close();
             return 0;
         }
 
@@ -794,6 +798,7 @@ namespace Belrador.Ftdi.Legacy
 
             if (string.IsNullOrWhiteSpace(comportForThisDevice))
             {
+                ftdiHelper.Close();
                 return null;
             }
 
@@ -804,6 +809,7 @@ namespace Belrador.Ftdi.Legacy
                 return null;
             }
 
+            ftdiHelper.OpenByLocation(device.LocId);
             BelradorDeviceModel belradorDevice = null;
 
             switch (device.Type)
@@ -823,6 +829,7 @@ namespace Belrador.Ftdi.Legacy
                 default:
                 return null;
             }
+            ftdiHelper.Close();
 
             belradorDevice.BoardNumber = boardNumber;
 
@@ -876,6 +883,7 @@ namespace Belrador.Ftdi.Legacy
                 x.OpenByLocation(LocID);
             }
 
+            x.Close();
             return false;
         }
 

@@ -80,7 +80,7 @@ namespace Belrador.FTDI.RunCounter
         }
       }
 
-      return true;
+      return false;
     }
 
     public IEnumerable<uint> GetRunCountersFromDevice()
@@ -130,7 +130,7 @@ namespace Belrador.FTDI.RunCounter
       }
       catch (Exception)
       {
-        // ignored
+        return false;
       }
       finally
       {
@@ -161,6 +161,10 @@ namespace Belrador.FTDI.RunCounter
       {
         return false;
       }
+      if (_UserAreaSize == 0)
+      {
+        _UserAreaSize = GetUserAreaSize();
+      }
       return true;
     }
 
@@ -182,7 +186,7 @@ namespace Belrador.FTDI.RunCounter
       }
       catch (Exception)
       {
-        // ignored
+        return false;
       }
       finally
       {

@@ -123,7 +123,7 @@ namespace Belrador.Ftdi.Legacy.Utils
                 throw ex;
             }
 
-            if (foundBoard == boardNumber)
+            if (foundBoard == boardNumber && foundComport != 0)
             {
                 return new FtdiFindDeviceResult(instrumentName, portToSearch, boardNumber, foundComport, description, true);
             }
@@ -153,7 +153,8 @@ namespace Belrador.Ftdi.Legacy.Utils
                     arrWriteBuffer[15] = 0x0D;    //EOL
 
                     UInt32 BytesWritten = 0;
-                    myFtdiDevice.OpenByLocation(locId);
+                    if (!myFtdiDevice.IsOpen)
+                        myFtdiDevice.OpenByLocation(locId);
                     myFtdiDevice.Write(arrWriteBuffer, arrWriteBuffer.Length, ref BytesWritten);
 
                     DateTime timeoutTime = DateTime.Now;
@@ -193,6 +194,7 @@ namespace Belrador.Ftdi.Legacy.Utils
                     }
 
                 }
+                myFtdiDevice.Close();
             }
             catch (Exception ex)
             {
