@@ -32,10 +32,11 @@ namespace Belrador.Tests
         }
 
         [Fact]
-        public void LogWriter_ReplacesIllegalFileNameCharacters_AndRefusesNoLines()
+        public void LogWriter_ReplacesIllegalFileNameCharacters_AndRefusesNoLinesOrAFolderItCannotMake()
         {
             Assert.True(LogWriter.WriteToFile(InFolder("run:1*?.log"), "x"));
             Assert.True(File.Exists(InFolder("run_1__.log")));
+            Assert.False(LogWriter.WriteToFile(InFolder("run_1__.log/app.log"), "x"));
 
             Assert.False(LogWriter.WriteToFile(InFolder("none.log"), (IEnumerable<string>)null));
             Assert.False(File.Exists(InFolder("none.log")));
@@ -111,6 +112,7 @@ namespace Belrador.Tests
             Assert.Equal(4, File.ReadAllLines(path).Length);
             Assert.Empty(CSVHelper.LoadCSVFile(InFolder("missing.csv")));
             Assert.Equal(string.Empty, CSVHelper.ToCSVFormat());
+            Assert.Equal("\"5\"\" pipe\",\"x\"", CSVHelper.ToCSVFormat("5\" pipe", "x"));
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace Belrador.Logging
 
             foreach(var arg in args)
             {
-                stringBuilder.Append("\"" + arg + "\"" + ",");
+                stringBuilder.Append("\"" + arg?.Replace("\"", "\"\"") + "\"" + ",");
             }
             var ret = stringBuilder.ToString().TrimEnd(',');
             return ret;

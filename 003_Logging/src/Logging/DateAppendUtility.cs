@@ -24,7 +24,7 @@ namespace Belrador.Logging
                 var dateStr = DateTime.Now.ToString("yyyy.MM.dd");
 
                 //Remove the filename from the original path string so that we can just have the path
-                var originalPathWithoutFilename = path.Replace(fileName, "");
+                var originalPathWithoutFilename = path.Remove(path.LastIndexOf(fileName));
 
                 //Concatenate a new path together with the date string before the filename
                 var newPath = originalPathWithoutFilename + dateStr + Path.DirectorySeparatorChar + fileName;
@@ -63,7 +63,7 @@ namespace Belrador.Logging
                 var d = DateTime.Now.Date;
                 var dateStr = string.Format("{0}.{1}.{2} {3}", d.Year, d.Month, d.Day, fileName);
 
-                var newPath = path.Replace(fileName, dateStr);
+                var newPath = path.Remove(path.LastIndexOf(fileName)) + dateStr;
 
                 return newPath;
             }

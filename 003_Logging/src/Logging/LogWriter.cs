@@ -29,10 +29,10 @@ namespace Belrador.Logging
             {
                 fileInfo = new FileInfo(DateAppendUtility.AppendDateToDirectoryAndFileName(fileName));
             }
-            fileInfo.Directory.Create();
 
             try
             {
+                fileInfo.Directory.Create();
                 using (StreamWriter streamWriter = new StreamWriter(fileInfo.FullName, appendToExistingFile))
                 {
                     foreach (var lineToWrite in linesToWrite)
