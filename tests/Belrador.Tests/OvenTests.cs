@@ -1,3 +1,4 @@
+using Belrador.Modbus.Constants;
 using Belrador.Modbus.Controllers.OvenController;
 using Belrador.Modbus.DropDownOptions.OvenControllerType;
 using Belrador.Modbus.Enums;
@@ -162,7 +163,7 @@ namespace Belrador.Tests
             var oven = Tempco();
 
             Assert.True(oven.SendAutoCalibrateCommand());
-            Assert.Equal(26664, oven.ReadIntDebug(72));
+            Assert.Equal(TempcoConstants.AUTOTUNING_COMMAND, oven.ReadIntDebug(72));
             Assert.True(oven.SendCommand(0));
             Assert.Equal(0, oven.ReadIntDebug(72));
         }

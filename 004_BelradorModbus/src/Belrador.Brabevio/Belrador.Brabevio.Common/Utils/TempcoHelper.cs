@@ -13,7 +13,7 @@ namespace Belrador.Modbus.Utils
                 return rtnValue;
 
             var rescale = (high - low) / ushort.MaxValue;
-            rtnValue = ((float?) message + low) * rescale;
+            rtnValue = (float?) message * rescale + low;
 
             if (dp != 0)
                 rtnValue /= dp;

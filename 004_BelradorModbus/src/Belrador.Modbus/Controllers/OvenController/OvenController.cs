@@ -39,10 +39,10 @@ namespace Belrador.Modbus.Controllers.OvenController
             switch (ControllerType)
             {
                 case OvenControllerType.Watlow:
-                    _Registers = new TempcoRegisters();
+                    _Registers = new WatlowRegisters();
                     break;
                 case OvenControllerType.Tempco:
-                    _Registers = new WatlowRegisters();
+                    _Registers = new TempcoRegisters();
                     break;
                 default:
                     _Registers = null!;
@@ -293,7 +293,7 @@ namespace Belrador.Modbus.Controllers.OvenController
 
         public bool SendAutoCalibrateCommand()
         {
-            return SendCommand(26664);
+            return SendCommand(TempcoConstants.AUTOTUNING_COMMAND);
         }
 
         public bool SendTemperatureFormat(int temperatureFormatRegister, int temperatureFormat)
