@@ -21,8 +21,8 @@ namespace Belrador.Common.Converters
 
         private object EmptyStringToNull(object value)
         {
-            string str = (string)value;
-            if (string.IsNullOrEmpty(str))
+            string str = value as string;
+            if (value == null || str == string.Empty)
             {
                 return null;
 

@@ -14,7 +14,7 @@ namespace Belrador.Common.Converters
             {
                 if (values[0] is string && values[2] is bool)
                 {
-                    if (values[0].ToString().ToUpper() == values[1].ToString().ToUpper() && System.Convert.ToBoolean(values[2]))
+                    if (values[0].ToString().ToUpper() == values[1]?.ToString().ToUpper() && System.Convert.ToBoolean(values[2]))
                     {
                         // The first value is a string, the 3rd is a boolean
                         return Visibility.Visible;
@@ -33,7 +33,7 @@ namespace Belrador.Common.Converters
             {
                 if (values[0] is string && values[2] is bool && values[3] is bool)
                 {
-                    if (values[0].ToString().ToUpper().Equals(values[1].ToString().ToUpper()) && System.Convert.ToBoolean(values[2]) && System.Convert.ToBoolean(values[3]))
+                    if (values[0].ToString().ToUpper().Equals(values[1]?.ToString().ToUpper()) && System.Convert.ToBoolean(values[2]) && System.Convert.ToBoolean(values[3]))
                     {
                         return Visibility.Visible;
                     }

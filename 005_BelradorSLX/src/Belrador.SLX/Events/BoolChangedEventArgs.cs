@@ -1,10 +1,10 @@
 namespace Belrador.SLX.Events {
     using System.Runtime.CompilerServices;
-    using Belrador.MVVM.Events;
+    using Belrador.SLX.Events.Base;
 
-    public class BoolChangedEventArgs : GenericChangedEventArgs<bool> {
+    public class BoolChangedEventArgs : ComponentEventArgs<bool> {
         public BoolChangedEventArgs() { }
         public BoolChangedEventArgs(bool value, byte boardNumber, [CallerMemberName] string propertyName = null, object sender = null)
-            : base(value, propertyName, sender) { }
+            : base(value, boardNumber, propertyName, sender) { }
     }
 }
