@@ -95,19 +95,14 @@ namespace FTD2XX_NET
         private FT_STATUS Open(Func<FtdiNode, bool> match)
         {
             var node = TheBench.Nodes.FirstOrDefault(match);
-            lock (_Held)
-                _Open = node != null && _Held.Add(node) ? node : null;
+            _Open = node != null && _Held.Add(node) ? node : null;
             _Received.Clear();
-            return IsOpen ? FT_STATUS.FT_OK : node == null ? FT_STATUS.FT_DEVICE_NOT_FOUND : FT_STATUS.FT_DEVICE_NOT_OPENED;
+            return IsOpen ? FT_STATUS.FT_OK : FT_STATUS.FT_DEVICE_NOT_FOUND;
         }
 
         public FT_STATUS Close()
         {
-            if (!IsOpen)
-                return FT_STATUS.FT_INVALID_HANDLE;
-
-            lock (_Held)
-                _Held.Remove(_Open);
+            _Held.Remove(_Open);
             _Open = null;
             _Received.Clear();
             return FT_STATUS.FT_OK;
