@@ -1,6 +1,6 @@
 namespace Belrador.Modbus.Enums
 {
-    public enum TemperautreDatatype
+    public enum TemperatureDataType
     {
         Int,
         Float

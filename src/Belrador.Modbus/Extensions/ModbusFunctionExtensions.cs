@@ -1,3 +1,4 @@
+using Belrador.Modbus.Constants;
 using Belrador.Modbus.Enums;
 
 namespace Belrador.Modbus.Extensions
@@ -11,10 +12,10 @@ namespace Belrador.Modbus.Extensions
             switch (function)
             {
                 case ModbusFunction.Read:
-                    return 0x03;
+                    return ModbusConstants.MODBUS_READ_FUNCTION_CODE;
 
                 case ModbusFunction.Write:
-                    return 0x10;
+                    return ModbusConstants.MODBUS_WRITE_FUNCTION_CODE;
             }
             return 0x00;
         }

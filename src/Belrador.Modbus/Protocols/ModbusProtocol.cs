@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO.Ports;
 using System.Linq;
+using Belrador.Modbus.Constants;
 using Belrador.Modbus.Properties;
 using Belrador.Modbus.Utils;
 
@@ -145,7 +146,7 @@ namespace Belrador.Modbus.Protocols
             if (!GetCanCommunicate())
                 return null;
 
-            var readBuffer = new byte[9];
+            var readBuffer = new byte[ModbusConstants.MODBUS_READ_FLOAT_RESPONSE_SIZE];
             if (!Read(readBuffer))
                 return null;
 
@@ -160,7 +161,7 @@ namespace Belrador.Modbus.Protocols
             if (!GetCanCommunicate())
                 return null;
 
-            var readBuffer = new byte[7];
+            var readBuffer = new byte[ModbusConstants.MODBUS_READ_INT_RESPONSE_SIZE];
             if (!Read(readBuffer))
                 return null;
 
@@ -182,7 +183,7 @@ namespace Belrador.Modbus.Protocols
             if (!GetCanCommunicate())
                 return null;
 
-            var buffer = new byte[7 + 2 * (addressCount - 1)];
+            var buffer = new byte[ModbusConstants.MODBUS_READ_INT_RESPONSE_SIZE + 2 * (addressCount - 1)];
             if (!Read(buffer))
                 return null;
 
@@ -200,7 +201,7 @@ namespace Belrador.Modbus.Protocols
             if (!GetCanCommunicate())
                 return false;
 
-            var readBuffer = new byte[8];
+            var readBuffer = new byte[ModbusConstants.MODBUS_WRITE_RESPONSE_SIZE];
             if (!Read(readBuffer))
                 return false;
 

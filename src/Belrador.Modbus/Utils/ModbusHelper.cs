@@ -34,13 +34,13 @@ namespace Belrador.Modbus.Utils
             messageBytes[1] = function.AsByte();
         }
 
-        internal static void AppendMultiIntValueBytes(byte[] writeRequest, byte[] Values)
+        internal static void AppendMultiIntValueBytes(byte[] writeRequest, byte[] values)
         {
-            var length = Values.Length;
+            var length = values.Length;
             for (var index = 0; index < length; index += 2)
             {
-                writeRequest[7 + index] = Values[index + 1];
-                writeRequest[8 + index] = Values[index];
+                writeRequest[7 + index] = values[index + 1];
+                writeRequest[8 + index] = values[index];
             }
 
         }
@@ -189,25 +189,23 @@ namespace Belrador.Modbus.Utils
         private static byte[] GenerateCRCByteArray(byte[] buffer)
         {
             ushort CRCFull = 0xFFFF;
-            byte CRCHigh = 0xFF, CRCLow = 0xFF;
             byte[] CRCTemp = new byte[2];
 
-            for (int i = 0; i < (buffer.Length) - 2; i++)
+            for (int i = 0; i < buffer.Length - 2; i++)
             {
                 CRCFull = (ushort)(CRCFull ^ buffer[i]);
 
                 for (int j = 0; j < 8; j++)
                 {
-                    ushort CRCLSB;
-                    CRCLSB = (ushort)(CRCFull & 0x0001);
+                    ushort CRCLSB = (ushort)(CRCFull & 0x0001);
                     CRCFull = (ushort)((CRCFull >> 1) & 0x7FFF);
 
                     if (CRCLSB == 1)
                         CRCFull = (ushort)(CRCFull ^ 0xA001);
                 }
             }
-            CRCTemp[1] = CRCHigh = (byte)((CRCFull >> 8) & 0xFF);
-            CRCTemp[0] = CRCLow = (byte)(CRCFull & 0xFF);
+            CRCTemp[1] = (byte)((CRCFull >> 8) & 0xFF);
+            CRCTemp[0] = (byte)(CRCFull & 0xFF);
             return CRCTemp;
         }
 

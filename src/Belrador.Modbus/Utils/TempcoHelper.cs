@@ -13,7 +13,7 @@ namespace Belrador.Modbus.Utils
                 return rtnValue;
 
             var rescale = (high - low) / ushort.MaxValue;
-            rtnValue = (float?) message * rescale + low;
+            rtnValue = message * rescale + low;
 
             if (dp != 0)
                 rtnValue /= dp;
@@ -32,7 +32,7 @@ namespace Belrador.Modbus.Utils
 
             var rescale = ushort.MaxValue / (high - low);
 
-            intValue = rescale * ((float?)actual - low);
+            intValue = rescale * (actual - low);
 
             return (uint?)intValue;
         }

@@ -45,7 +45,7 @@ namespace Belrador.Modbus.Controllers.OvenController
                     _Registers = new TempcoRegisters();
                     break;
                 default:
-                    _Registers = null!;
+                    _Registers = null;
                     break;
             }
             Id = id;
@@ -189,21 +189,21 @@ namespace Belrador.Modbus.Controllers.OvenController
         //========================================================================================
 
 
-        public event EventHandler<double> ?IsOvenChanged;
-        public event EventHandler ?IsPIDChanged;
+        public event EventHandler<double> IsOvenChanged;
+        public event EventHandler IsPIDChanged;
 
         private void RaiseCommunicationChanged(bool value)
         {
             EventAggregator?.GetEvent<OvenCommunicationEvent>().Publish(new OvenCommunicationEventArgs(Id, value));
         }
 
-        private void RaiseOvenChanged(double value, [CallerMemberName] string? propertyName = null)
+        private void RaiseOvenChanged(double value, [CallerMemberName] string propertyName = null)
         {
             IsOvenChanged?.Invoke(this, value);
             EventAggregator?.GetEvent<OvenChangedEvent>().Publish(new OvenChangedEventArgs(Id,value,propertyName));
         }
         
-        private void RaisePIDChanged([CallerMemberName] string? propertyName = null)
+        private void RaisePIDChanged([CallerMemberName] string propertyName = null)
         {
             IsPIDChanged?.Invoke(this, new EventArgs());
         }
@@ -243,8 +243,7 @@ namespace Belrador.Modbus.Controllers.OvenController
             if (ControllerType != OvenControllerType.Tempco)
                 return false;
 
-            var intCommand = command;
-            return _Modbus.SendWriteRequest(72, 1, ModbusHelper.ConvertIntToByteArray(intCommand));
+            return _Modbus.SendWriteRequest(TempcoConstants.COMMAND_REGISTER, 1, ModbusHelper.ConvertIntToByteArray(command));
         }
 
         public bool SendSetpoint()
@@ -253,11 +252,11 @@ namespace Belrador.Modbus.Controllers.OvenController
             {
                 case OvenControllerType.Watlow:
                     float watlowSetpoint = Convert.ToSingle(Setpoint);
-                    return _Modbus.SendWriteRequest(2160, 2, ModbusHelper.ConvertFloatToByteArray(watlowSetpoint));
+                    return _Modbus.SendWriteRequest(WatlowConstants.SETPOINT_TEMPERATURE_REGISTER, 2, ModbusHelper.ConvertFloatToByteArray(watlowSetpoint));
                 case OvenControllerType.Tempco:
                     float temperature = Convert.ToSingle(Setpoint);
-                    uint? setpointUint = TempcoHelper.GenerateTempcoMessage(temperature, -19999, 45536, 10);
-                    return _Modbus.SendWriteRequest(0, 1, ModbusHelper.ConvertIntToByteArray((int)setpointUint!));
+                    uint? setpointUint = TempcoHelper.GenerateTempcoMessage(temperature, TempcoConstants.TEMP_SCALE_LOW, TempcoConstants.TEMP_SCALE_HIGH, 10);
+                    return _Modbus.SendWriteRequest(TempcoConstants.SETPOINT_TEMPERATURE_REGISTER, 1, ModbusHelper.ConvertIntToByteArray((int)setpointUint));
 
             }
 
@@ -274,20 +273,20 @@ namespace Belrador.Modbus.Controllers.OvenController
 
             List<uint?> list = new List<uint?>
             {
-                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(ProportionalBand), 0, 65535, 10),
-                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(IntegralTime), 0, 65535, 0),
-                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(DerivativeTime), 0, 6553.5f, 0)
+                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(ProportionalBand), TempcoConstants.PROPORTIONAL_SCALE_LOW, TempcoConstants.PROPORTIONAL_SCALE_HIGH, 10),
+                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(IntegralTime), TempcoConstants.INTEGRAL_SCALE_LOW, TempcoConstants.INTEGRAL_SCALE_HIGH, 0),
+                TempcoHelper.GenerateTempcoMessage(Convert.ToSingle(DerivativeTime), TempcoConstants.DERIVITIVE_SCALE_LOW, TempcoConstants.DERIVITIVE_SCALE_HIGH, 0)
             };
 
             var array = TempcoHelper.ConvertListToByteArray(list);
 
-            return _Modbus.SendWriteRequest(14, 3, array);
+            return _Modbus.SendWriteRequest(TempcoConstants.PID_REGISTER, 3, array);
         }
 
         //========================================================================================
         public void TurnOffHeater()
         {
-            Setpoint = 0;
+            Setpoint = ModbusConstants.OFF_SETPOINT;
             SendSetpoint();
         }
 
@@ -310,9 +309,9 @@ namespace Belrador.Modbus.Controllers.OvenController
                 _ => celcius ? WatlowConstants.CELSIUS_FORMAT : WatlowConstants.FAHRENHEIT_FORMAT,
             };
 
-            bool setpointTempFormat = (ControllerType == OvenControllerType.Watlow) ? _Modbus.SendWriteRequest(Registers!.SetpointTemperatureFormat, 1, ModbusHelper.ConvertIntToByteArray(format)) : true;
+            bool setpointTempFormat = (ControllerType == OvenControllerType.Watlow) ? _Modbus.SendWriteRequest(Registers.SetpointTemperatureFormat, 1, ModbusHelper.ConvertIntToByteArray(format)) : true;
 
-            return _Modbus.SendWriteRequest(Registers!.ActualTemperatureFormat, 1, ModbusHelper.ConvertIntToByteArray(format)) &&
+            return _Modbus.SendWriteRequest(Registers.ActualTemperatureFormat, 1, ModbusHelper.ConvertIntToByteArray(format)) &&
                 setpointTempFormat;
         }
 
@@ -321,7 +320,7 @@ namespace Belrador.Modbus.Controllers.OvenController
             uint? num = ReadInt(address);
             if (num != null)
             {
-                return (int)num!;
+                return (int)num;
             }
             return -1;
         }
@@ -333,16 +332,16 @@ namespace Belrador.Modbus.Controllers.OvenController
             float? temperature;
 
             if (ControllerType == OvenControllerType.Watlow)
-                temperature = ReadFloat(360);
+                temperature = ReadFloat(WatlowConstants.CURRENT_TEMPERATURE_REGISTER);
             else if (ControllerType == OvenControllerType.Tempco)
-                temperature = TempcoHelper.ConvertTempcoResponse(ReadInt(64), -19999, 45536, 10);
+                temperature = TempcoHelper.ConvertTempcoResponse(ReadInt(TempcoConstants.CURRENT_TEMPERATURE_REGISTER), TempcoConstants.TEMP_SCALE_LOW, TempcoConstants.TEMP_SCALE_HIGH, 10);
             else
                 return false;
 
             if (temperature == null)
                 return false;
 
-            Value = (double)temperature!;
+            Value = (double)temperature;
             return true;
         }
 
@@ -352,20 +351,20 @@ namespace Belrador.Modbus.Controllers.OvenController
 
             if (ControllerType == OvenControllerType.Watlow)
             {
-                temperature = ReadFloat(360);
-                var power = ReadFloat(1904);
+                temperature = ReadFloat(WatlowConstants.CURRENT_TEMPERATURE_REGISTER);
+                var power = ReadFloat(WatlowConstants.HEAT_POWER_REGISTER);
                 if (power != null)
                     HeaterPower = (double)power;
             }
             else if (ControllerType == OvenControllerType.Tempco)
             {
-                var list = ReadInt(64, 3);
+                var list = ReadInt(TempcoConstants.CURRENT_TEMPERATURE_REGISTER, 3);
                 if(list != null)
                 {
 
-                    temperature = TempcoHelper.ConvertTempcoResponse(list[0], -19999, 45536, 10);
-                    Setpoint = (double)TempcoHelper.ConvertTempcoResponse(list[1], -19999, 45536, 10)!;
-                    HeaterPower = (double)TempcoHelper.ConvertTempcoResponse(list[2], 0, 65535, 100)!;
+                    temperature = TempcoHelper.ConvertTempcoResponse(list[0], TempcoConstants.TEMP_SCALE_LOW, TempcoConstants.TEMP_SCALE_HIGH, 10);
+                    Setpoint = (double)TempcoHelper.ConvertTempcoResponse(list[1], TempcoConstants.TEMP_SCALE_LOW, TempcoConstants.TEMP_SCALE_HIGH, 10);
+                    HeaterPower = (double)TempcoHelper.ConvertTempcoResponse(list[2], TempcoConstants.SCALE_LOW, TempcoConstants.SCALE_HIGH, 100);
                             
                 }
                 
@@ -374,7 +373,7 @@ namespace Belrador.Modbus.Controllers.OvenController
             if (temperature == null)
                 return false;
 
-            Value = (double)temperature!;
+            Value = (double)temperature;
             return true;
         }
 
@@ -384,16 +383,16 @@ namespace Belrador.Modbus.Controllers.OvenController
         {
             float? setpoint;
             if (ControllerType == OvenControllerType.Watlow)
-                setpoint = ReadFloat(2160);
+                setpoint = ReadFloat(WatlowConstants.SETPOINT_TEMPERATURE_REGISTER);
             else if (ControllerType == OvenControllerType.Tempco)
-                setpoint = TempcoHelper.ConvertTempcoResponse(ReadInt(0), -19999, 45536, 10);
+                setpoint = TempcoHelper.ConvertTempcoResponse(ReadInt(TempcoConstants.SETPOINT_TEMPERATURE_REGISTER), TempcoConstants.TEMP_SCALE_LOW, TempcoConstants.TEMP_SCALE_HIGH, 10);
             else
                 return false;
 
             if (setpoint == null)
                 return false;
             
-            Setpoint = (double)setpoint!;
+            Setpoint = (double)setpoint;
             return true;
         }
         
@@ -405,14 +404,14 @@ namespace Belrador.Modbus.Controllers.OvenController
             if (ControllerType == OvenControllerType.Watlow)
                 return false;
             else if (ControllerType == OvenControllerType.Tempco)
-                num = ReadInt(70);
+                num = ReadInt(TempcoConstants.MODE_REGISTER);
             else
                 return false;
 
             if (num == null)
                 return false;
 
-            JobStatus = (uint)num!;
+            JobStatus = (uint)num;
             return true;
         }
         
@@ -426,7 +425,7 @@ namespace Belrador.Modbus.Controllers.OvenController
                 case OvenControllerType.Watlow:
                     return false;
                 case OvenControllerType.Tempco:
-                    List<uint?> list = ReadInt(14, 3)!;
+                    List<uint?> list = ReadInt(TempcoConstants.PID_REGISTER, 3);
 
                     if (list == null)
                         return false;
@@ -438,9 +437,9 @@ namespace Belrador.Modbus.Controllers.OvenController
 
                     }
 
-                    ProportionalBand = (double)TempcoHelper.ConvertTempcoResponse(list[0], 0, 65535, 10)!;
-                    IntegralTime = (double)TempcoHelper.ConvertTempcoResponse(list[1], 0, 65535, 0)!;
-                    DerivativeTime = (double)TempcoHelper.ConvertTempcoResponse(list[2], 0, 6553.5f, 0)!;
+                    ProportionalBand = (double)TempcoHelper.ConvertTempcoResponse(list[0], TempcoConstants.PROPORTIONAL_SCALE_LOW, TempcoConstants.PROPORTIONAL_SCALE_HIGH, 10);
+                    IntegralTime = (double)TempcoHelper.ConvertTempcoResponse(list[1], TempcoConstants.INTEGRAL_SCALE_LOW, TempcoConstants.INTEGRAL_SCALE_HIGH, 0);
+                    DerivativeTime = (double)TempcoHelper.ConvertTempcoResponse(list[2], TempcoConstants.DERIVITIVE_SCALE_LOW, TempcoConstants.DERIVITIVE_SCALE_HIGH, 0);
 
                     RaisePIDChanged();
                     return true;
