@@ -12,7 +12,7 @@ namespace Belrador.Ftdi
   {
     private static FTDI _Ftdi;
     private static FTDI.FT_STATUS _Status;
-    private static Belrador.FTDI.BelradorNode[] _Nodes;
+    private static BelradorNode[] _Nodes;
 
     [DllImport("kernel32.dll")]
     private static extern IntPtr LoadLibrary(string dllToLoad);
@@ -28,7 +28,7 @@ namespace Belrador.Ftdi
         throw new Exception("FTDI Drivers not Installed.");
       }
 
-      bool success = FreeLibrary(hDll);
+      FreeLibrary(hDll);
 
       _Ftdi = new FTDI();
       _Status = FTDI.FT_STATUS.FT_OK;
@@ -52,14 +52,14 @@ namespace Belrador.Ftdi
       Initialize();
       var numDevices = GetNumberOfDevices();
       var devices = new FTDI.FT_DEVICE_INFO_NODE[numDevices];
-      var nodes = new Belrador.FTDI.BelradorNode[numDevices];
+      var nodes = new BelradorNode[numDevices];
       if (_Status == FTDI.FT_STATUS.FT_OK && numDevices > 0)
       {
         _Status = _Ftdi.GetDeviceList(devices);
 
         for (var i = 0; i < devices.Length; i++)
         {
-          nodes[i] = new Belrador.FTDI.BelradorNode(devices[i], FindPort(devices[i], _Ftdi));
+          nodes[i] = new BelradorNode(devices[i], FindPort(devices[i], _Ftdi));
         }
       }
       _Nodes = nodes;
@@ -186,10 +186,10 @@ namespace Belrador.Ftdi
 
       for (int attempts = 0; attempts < 3; attempts++)
       {
-        var Node = TryGetNode(instrument);
-        if (Node.node.LocId > 0)
+        var node = TryGetNode(instrument);
+        if (node.node.LocId > 0)
         {
-          return Node;
+          return node;
         }
         _Ftdi.Close();
         Thread.Sleep(500);
@@ -224,10 +224,10 @@ namespace Belrador.Ftdi
 
       for (int attempts = 0; attempts < 3; attempts++)
       {
-        var Node = TryGetNode(instrument, channel);
-        if (Node.node.LocId > 0)
+        var node = TryGetNode(instrument, channel);
+        if (node.node.LocId > 0)
         {
-          return Node;
+          return node;
         }
         _Ftdi.Close();
         Thread.Sleep(500);
@@ -273,7 +273,7 @@ namespace Belrador.Ftdi
 
     public static uint GetNumberOfDevices()
     {
-      var numDevices = (uint)0;
+      uint numDevices = 0;
       _Status = _Ftdi.GetNumberOfDevices(ref numDevices);
       return numDevices;
     }

@@ -79,8 +79,8 @@ namespace Belrador.Ftdi.Legacy
             break;
 
           case FTDI.FT_DEVICE.FT_DEVICE_4232H:
-            var DescriptionType = Device.Description.Last().ToString();
-            switch (DescriptionType)
+            var descriptionType = Device.Description.Last().ToString();
+            switch (descriptionType)
             {
               case "A":
                 _Port = Ports.A;

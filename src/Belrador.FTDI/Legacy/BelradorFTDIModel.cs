@@ -223,7 +223,7 @@ namespace Belrador.Ftdi.Legacy
                             if (currentPort == portToSearch)
                             {
                                 ims = GetIMS(ref ftdiHelper, ftdiDeviceInfoNode.LocId);
-                                if (ims == true & ims == true)
+                                if (ims)
                                 {
                                     switch (ftdiDeviceInfoNode.Type)
                                     {
@@ -378,7 +378,7 @@ namespace Belrador.Ftdi.Legacy
                                 if (currentPort == portToSearch)
                                 {
                                     boardNumber = GetBoardNumber(ref ftdiHelper, ftdiDeviceInfoNode.LocId);
-                                    if (boardNumber == 0 | boardNumber == 0)
+                                    if (boardNumber == 0)
                                     {
                                         ftdiHelper.Close();
                                         continue;
@@ -494,8 +494,8 @@ namespace Belrador.Ftdi.Legacy
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Trace.WriteLine(ex.Message);
-                System.Diagnostics.Trace.WriteLine(ex.StackTrace);
+                Trace.WriteLine(ex.Message);
+                Trace.WriteLine(ex.StackTrace);
             }
             return _DeviceList.Count > 0;
         }
@@ -591,7 +591,7 @@ namespace Belrador.Ftdi.Legacy
             }
 
             var foundPortD = false;
-            var serailToFindOnPortD = portASerial.Substring(0, portASerial.Length - 1);
+            var serialToFindOnPortD = portASerial.Substring(0, portASerial.Length - 1);
 
             foreach (var device in deviceList)
             {
@@ -600,16 +600,14 @@ namespace Belrador.Ftdi.Legacy
                     break;
                 }
 
-                BelradorDeviceModel belradorDevice = null;
-
-                belradorDevice = GetBelradorDevice(ftdiHelper, device, Ports.D);
+                var belradorDevice = GetBelradorDevice(ftdiHelper, device, Ports.D);
 
                 if (belradorDevice == null)
                 {
                     continue;
                 }
 
-                if (!device.SerialNumber.Contains(serailToFindOnPortD))
+                if (!device.SerialNumber.Contains(serialToFindOnPortD))
                 {
                     continue;
                 }
@@ -637,7 +635,7 @@ namespace Belrador.Ftdi.Legacy
             return (Math.Abs(((Math.Abs(totalSum & 0xff)) ^ 0xff) + 1 & 0xff)) | 0x80;
         }
 
-        private byte GetBoardNumber(ref FTDI x, uint LocID)
+        private byte GetBoardNumber(ref FTDI ftdiHelper, uint locId)
         {
             for (var i = 0; i <= 2; i++)
             {
@@ -648,14 +646,14 @@ namespace Belrador.Ftdi.Legacy
 
                 System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
                 System.Text.Encoding.GetEncoding("Windows-1252");
-                x.Write(command, command.Length, ref bytesWritten);
+                ftdiHelper.Write(command, command.Length, ref bytesWritten);
                 var timeOut = DateTime.Now;
                 uint RxBytes = 0;
-                x.GetRxBytesAvailable(ref RxBytes);
+                ftdiHelper.GetRxBytesAvailable(ref RxBytes);
 
                 while (!((RxBytes > 31) | (DateTime.Now > timeOut.AddMilliseconds(500))))
                 {
-                    x.GetRxBytesAvailable(ref RxBytes);
+                    ftdiHelper.GetRxBytesAvailable(ref RxBytes);
 
                     Thread.Sleep(5);
                 }
@@ -666,24 +664,24 @@ namespace Belrador.Ftdi.Legacy
                 {
                     uint bytesRead = 0;
 
-                    x.Read(readBuf, 1, ref bytesRead);
+                    ftdiHelper.Read(readBuf, 1, ref bytesRead);
                 }
 
                 if ((readBuf[0] > 0) & (readBuf[0] != 0x80))
                 {
-                    x.Close();
+                    ftdiHelper.Close();
                     return readBuf[0];
                 }
 
-                x.Close();
+                ftdiHelper.Close();
                 Thread.Sleep(5);
-                x = null;
+                ftdiHelper = null;
                 Thread.Sleep(5);
-                x = new FTDI();
-                x.OpenByLocation(LocID);
+                ftdiHelper = new FTDI();
+                ftdiHelper.OpenByLocation(locId);
             }
 
-            x.Close();
+            ftdiHelper.Close();
             return 0;
         }
 
@@ -841,21 +839,21 @@ namespace Belrador.Ftdi.Legacy
             return belradorDevice;
         }
 
-        private bool GetIMS(ref FTDI x, uint LocID)
+        private bool GetIMS(ref FTDI ftdiHelper, uint locId)
         {
             for (var i = 0; i <= 2; i++)
             {
                 var command = IMSBuildPRALCommand();
                 uint bytesWritten = 0;
-                x.Write(command, command.Length, ref bytesWritten);
+                ftdiHelper.Write(command, command.Length, ref bytesWritten);
 
                 var timeOut = DateTime.Now;
                 uint RxBytes = 0;
-                x.GetRxBytesAvailable(ref RxBytes);
+                ftdiHelper.GetRxBytesAvailable(ref RxBytes);
 
                 while (!((RxBytes > 32) | (DateTime.Now > timeOut.AddMilliseconds(500))))
                 {
-                    x.GetRxBytesAvailable(ref RxBytes);
+                    ftdiHelper.GetRxBytesAvailable(ref RxBytes);
 
                     Thread.Sleep(5);
                 }
@@ -866,24 +864,24 @@ namespace Belrador.Ftdi.Legacy
                 {
                     uint bytesRead = 0;
 
-                    x.Read(readBuf, 1, ref bytesRead);
+                    ftdiHelper.Read(readBuf, 1, ref bytesRead);
                 }
 
                 if ((readBuf[0] > 0) & (readBuf[0] != 0x80))
                 {
-                    x.Close();
+                    ftdiHelper.Close();
                     return true;
                 }
 
-                x.Close();
+                ftdiHelper.Close();
                 Thread.Sleep(5);
-                x = null;
+                ftdiHelper = null;
                 Thread.Sleep(5);
-                x = new FTDI();
-                x.OpenByLocation(LocID);
+                ftdiHelper = new FTDI();
+                ftdiHelper.OpenByLocation(locId);
             }
 
-            x.Close();
+            ftdiHelper.Close();
             return false;
         }
 
@@ -922,7 +920,7 @@ namespace Belrador.Ftdi.Legacy
             var cmd = "PR AL";
             byte[] write_buf = new byte[cmd.Length + 2];
 
-            Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(cmd.Trim()), 0, write_buf, 0, (cmd.Trim()).Length);
+            Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(cmd.Trim()), 0, write_buf, 0, cmd.Trim().Length);
 
             var lrc = (byte)CalcLRCUsingASCII(cmd);
 

@@ -50,7 +50,7 @@ namespace Belrador.Ftdi.Legacy.Utils
 
             foreach (BelradorDeviceModel foundDevice in belradorModel.DeviceList)
             {
-                ports.Add(new FtdiFindDeviceResult(instrumentName, foundDevice.Port, foundDevice.BoardNumber, System.Convert.ToByte(foundDevice.Comport), foundDevice.Device.Description, true));
+                ports.Add(new FtdiFindDeviceResult(instrumentName, foundDevice.Port, foundDevice.BoardNumber, Convert.ToByte(foundDevice.Comport), foundDevice.Device.Description, true));
             }
 
             return ports;
