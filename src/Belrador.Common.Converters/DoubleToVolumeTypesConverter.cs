@@ -11,16 +11,16 @@ namespace Belrador.Common.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value == null) return Belrador.Common.Enums.VolumeTypes.Unknown;
+            if (value == null) return VolumeTypes.Unknown;
 
-            double volumeInPutDouble;
-            if (!double.TryParse(value.ToString(), out volumeInPutDouble)) return Belrador.Common.Enums.VolumeTypes.Unknown;
-            if (volumeInPutDouble <= 0) return Belrador.Common.Enums.VolumeTypes.Unknown;
+            double volumeInputDouble;
+            if (!double.TryParse(value.ToString(), out volumeInputDouble)) return VolumeTypes.Unknown;
+            if (volumeInputDouble <= 0) return VolumeTypes.Unknown;
 
-            foreach(VolumeTypes volumeOptionEnum in Enum.GetValues(typeof(Belrador.Common.Enums.VolumeTypes)))
+            foreach(VolumeTypes volumeOptionEnum in Enum.GetValues(typeof(VolumeTypes)))
             {
-                if (volumeOptionEnum.GetMaskedVolumeML() == volumeInPutDouble) return volumeOptionEnum;
-                if (volumeOptionEnum.GetTrueVolumeML() == volumeInPutDouble) return volumeOptionEnum;
+                if (volumeOptionEnum.GetMaskedVolumeML() == volumeInputDouble) return volumeOptionEnum;
+                if (volumeOptionEnum.GetTrueVolumeML() == volumeInputDouble) return volumeOptionEnum;
             }
 
             return Unknown;

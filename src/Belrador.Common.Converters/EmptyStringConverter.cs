@@ -8,14 +8,12 @@ namespace Belrador.Common.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object emptyStr = EmptyStringToNull(value);
-            return emptyStr;
+            return EmptyStringToNull(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object emptyStr = EmptyStringToNull(value);
-            return emptyStr;
+            return EmptyStringToNull(value);
         }
 
 

@@ -8,14 +8,12 @@ namespace Belrador.Common.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object nullableBool = NullableBooleanToFalse(value);
-            return nullableBool;
+            return NullableBooleanToFalse(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object nullableBool = NullableBooleanToFalse(value);
-            return nullableBool;
+            return NullableBooleanToFalse(value);
         }
 
 

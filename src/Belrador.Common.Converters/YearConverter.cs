@@ -8,14 +8,12 @@ namespace Belrador.Common.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object yesr = NullYearToCurrentYear(value);
-            return yesr;
+            return NullYearToCurrentYear(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            object year = NullYearToCurrentYear(value);
-            return year;
+            return NullYearToCurrentYear(value);
         }
 
 

@@ -58,8 +58,7 @@ namespace Belrador.Logging
             {
                 stringBuilder.Append("\"" + arg?.Replace("\"", "\"\"") + "\"" + ",");
             }
-            var ret = stringBuilder.ToString().TrimEnd(',');
-            return ret;
+            return stringBuilder.ToString().TrimEnd(',');
 
         }
 

@@ -84,8 +84,7 @@ namespace Belrador.Logging
             if (place == -1)
                 return source;
 
-            string result = source.Remove(place, find.Length).Insert(place, replace);
-            return result;
+            return source.Remove(place, find.Length).Insert(place, replace);
         }
 
         /// <summary>
